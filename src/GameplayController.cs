@@ -133,6 +133,7 @@ public class GameplayController : MonoBehaviour
 		}
 
 		Vector3 point = ConvertScreenPointToGuiLocation(position, GameplayPanel.transform, GUICamera);
+		VerifyMoveWindow(point);
 	}
 
 	void VerifyMoveWindow(Vector3 point)

@@ -34,6 +34,7 @@ public class MenuController : MonoBehaviour
 	public void PlayClicked()
 	{
 		SoundManager.Instance.PlaySound("SND_BUTTON", false);
+		SceneRedirector.LoadScene("Intro");
 	}
 	
 	public void TrophyClicked()

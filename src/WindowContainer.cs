@@ -17,6 +17,13 @@ public class WindowContainer : MonoBehaviour {
 	public const int COLUMNS = 3;
 	
 	/// <summary>
+	/// The grid as the gameplay moves over it; play starts on the central panel, FINAL_WINDOW_INDEX.
+	/// </summary>
+	public const int FOCUS_COLUMNS = COLUMNS;
+	public const int FOCUS_CENTER_COLUMN = 1;
+	public const int FOCUS_CENTER_ROW = 1;
+	
+	/// <summary>
 	/// The central panel of the 3x3 grid; it holds the door and takes focus at start.
 	/// </summary>
 	public const int FINAL_WINDOW_INDEX = 4;

@@ -1,0 +1,8 @@
+public enum SoundManagerState
+{
+	UNITIALIZED,
+	IDLE,
+	LOADING,
+	UNLOADING,
+	STOPING_ALL_MUSICS,
+}

@@ -1,0 +1,8 @@
+public enum WindowDirection
+{
+	Idle,
+	Left,
+	Right,
+	Up,
+	Down,
+}
