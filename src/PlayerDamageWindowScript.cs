@@ -29,7 +29,7 @@ public class PlayerDamageWindowScript : MonoBehaviour
 		if (ratio >= 1)
 		{
 			// destroy reference
-			GameObject.Destroy(this);
+			GameObject.Destroy(gameObject);
 		}
 		else
 		{

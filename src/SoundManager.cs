@@ -201,16 +201,15 @@ public class SoundManager : Singleton<SoundManager> {
                 musicBeingFadeIn = source;
                 source.volume = 0;
                 Hashtable tween_params = new Hashtable();
-                tween_params["from"] = 0;
+                tween_params["source"] = source;
                 // Fade-in always ramps from 0 up to the current MusicsVolume, e.g. 0 to 1.0 over
                 // fadeIn seconds, ignoring Time.timeScale.
-                tween_params["to"] = MusicsVolume;
+                tween_params["volume"] = MusicsVolume;
                 tween_params["time"] = fadeIn;
                 tween_params["easetype"] = iTween.EaseType.linear;
                 tween_params["ignoretimescale"] = true;
                 tween_params["name"] = musicName + "FadeIn";
-                tween_params["onupdate"] = "updateFadeInFromValue";
-                iTween.ValueTo(this.gameObject, tween_params);
+                iTween.AudioTo(this.gameObject, tween_params);
                 
             }
             else {
@@ -245,9 +244,10 @@ public class SoundManager : Singleton<SoundManager> {
         if (PlayingMusics.ContainsKey(musicName)) //you're playing this looping song
         {
             AudioSource source = PlayingMusics[musicName];
-            // A stopped source stays in PlayingMusics, and in this case the callback is never
-            // called.
             if (source == null || !source.isPlaying) {
+                PlayingMusics.Remove(musicName);
+                if (callback != null)
+                    callback();
                 return;
             }
 
@@ -268,19 +268,19 @@ public class SoundManager : Singleton<SoundManager> {
                 Hashtable tween_params = new Hashtable();
                 // Fade-out starts from the music volume setting, not from the source's current
                 // volume. A half-finished fade-in therefore jumps up before it fades.
-                tween_params["from"] = MusicsVolume; // se toma el volume actual en caso de que haya sido seteado por SetMusicsVolume
-                tween_params["to"] = 0;
+                source.volume = MusicsVolume; // se toma el volume actual en caso de que haya sido seteado por SetMusicsVolume
+                tween_params["source"] = source;
+                tween_params["volume"] = 0;
                 tween_params["time"] = fadeOut;
                 tween_params["easetype"] = iTween.EaseType.linear;
                 tween_params["ignoretimescale"] = true;
                 tween_params["name"] = musicName + "FadeOut";
-                tween_params["onupdate"] = "updateFadeOutFromValue";
                 tween_params["oncomplete"] = "FadeOutComplete";
                 tween_params["oncompletetarget"] = this.gameObject;
                 // FadeOutComplete receives this source so it can stop it and remove every
                 // PlayingMusics entry that points to it.
                 tween_params["oncompleteparams"] = source;
-                iTween.ValueTo(this.gameObject, tween_params);
+                iTween.AudioTo(this.gameObject, tween_params);
                 
             }
             else {
@@ -309,6 +309,7 @@ public class SoundManager : Singleton<SoundManager> {
         {
             AudioSource source = PlayingMusics[soundName];
             if (source == null || !source.isPlaying) {
+                PlayingMusics.Remove(soundName);
                 return;
             }
             source.Stop();
@@ -338,6 +339,7 @@ public class SoundManager : Singleton<SoundManager> {
         _state = SoundManagerState.STOPING_ALL_MUSICS;
 
         int activeSourcesCount = 0;
+        AudioSource loudestSource = null;
         if (fadeOut > 0) {
             foreach (string key in PlayingMusics.Keys) {
                 AudioSource source = PlayingMusics[key];
@@ -345,6 +347,9 @@ public class SoundManager : Singleton<SoundManager> {
                     continue;
                 }
                 activeSourcesCount++;
+                if (loudestSource == null || source.volume > loudestSource.volume) {
+                    loudestSource = source;
+                }
             }
         }
         else {
@@ -368,7 +373,6 @@ public class SoundManager : Singleton<SoundManager> {
                 if (!source.isPlaying) {
                     continue;
                 }
-                activeSourcesCount--;
 
                 // primero paramos el tween del  fade in si estaba activo
                 try {
@@ -392,9 +396,9 @@ public class SoundManager : Singleton<SoundManager> {
                 // second, so every source fades at the same rate.
                 args.Add("time", fadeOut * source.volume);
                 args.Add("name", key + "FadeOut");
-                // Only the last active source to be processed gets the completion callback. The
-                // fades are linear at the same rate, so it is not always the last to finish.
-                if (activeSourcesCount == 0) {
+                // Only the loudest source gets the completion callback: the fades are linear at the
+                // same rate, so its fade is the last to finish.
+                if (source == loudestSource) {
                     args.Add("oncomplete", "FadeOutAllMusicsComplete");
                     args.Add("oncompletetarget", this.gameObject);
                 }
@@ -413,6 +417,9 @@ public class SoundManager : Singleton<SoundManager> {
     }
 
     public void FadeOutAllMusicsComplete() {
+        foreach (AudioSource source in PlayingMusics.Values) {
+            source.Stop();
+        }
         //paranoid
         PlayingMusics.Clear();
         _state = SoundManagerState.IDLE;

@@ -162,8 +162,7 @@ public class WindowContainer : MonoBehaviour {
 		
 		int rows = (this.WindowList.Count + WindowContainer.COLUMNS - 1) / WindowContainer.COLUMNS;
 		
-		// The row comes from dividing by rows, which equals COLUMNS in a 3x3 grid.
-		int row = index / rows;
+		int row = index / WindowContainer.COLUMNS;
 		
 		if (row == 0) {
 			posY = 0;

@@ -210,6 +210,8 @@ public class PanelTests : World
 				Assert.True(Player.Find(t.overlay + "Sound").audio.isPlaying);
 				Player.Run(0.2f);
 				Assert.InRange(overlay.GetComponent<UIWidget>().alpha, 0.5f, 1f);
+				Player.Run(0.4f);
+				Assert.False(overlay);
 			}
 			Assert.Equal("Complete 1/8\nTime: 00:01", Player.Find("Label").GetComponent<UILabel>().text);
 			Assert.Null(Player.Find(t.trap));

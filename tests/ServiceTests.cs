@@ -13,6 +13,7 @@ public class ServiceTests : World
 		Assert.Equal("Intro", sounds.LoadedSceneName);
 
 		AudioSource music = sounds.PlayMusic("MUS_MENU", true, 1f);
+		sounds.PlayMusic("SND_BUTTON", true, 1f);
 		Assert.Equal(0f, music.volume);
 		Player.Run(0.5f);
 		Assert.InRange(music.volume, 0.2f, 0.3f);
@@ -23,11 +24,22 @@ public class ServiceTests : World
 
 		bool stopped = false;
 		sounds.StopMusic("MUS_MENU", 0.5f, () => stopped = true);
+		sounds.StopMusic("SND_BUTTON", 0.5f, null);
 		Assert.True(sounds.IsFadingOut(music, "MUS_MENU", false));
-		Player.Run(0.6f);
+		Player.Run(0.25f);
+		Assert.InRange(music.volume, 0.2f, 0.3f);
+		Player.Run(0.35f);
 		Assert.True(stopped);
 		Assert.False(music.isPlaying);
 		Assert.False(sounds.IsPlaying("MUS_MENU"));
+
+		// A music that ended by itself is stopped at once, its callback run, and it plays again.
+		bool ended = false;
+		sounds.PlayMusic("SND_BUTTON", false, 0);
+		Player.Run(0.3f);
+		sounds.StopMusic("SND_BUTTON", 0.5f, () => ended = true);
+		Assert.True(ended);
+		Assert.NotNull(sounds.PlayMusic("SND_BUTTON", false, 0));
 
 		sounds.UnloadSounds();
 		Assert.Null(sounds.LoadedSceneName);
@@ -71,6 +83,7 @@ public class ServiceTests : World
 		Player.Run(1.1f);
 		Assert.True(all);
 		Assert.Equal(0f, music.volume);
+		Assert.False(music.isPlaying);
 		Assert.False(sounds.IsPlaying("MUS_MENU"));
 	}
 
