@@ -25,11 +25,6 @@ public class SoundManager : Singleton<SoundManager> {
     AudioListener _listener;
     SoundManagerState _state;
 
-    // variables para manejar el fading in de la musica
-    AudioSource musicBeingFadeIn;
-    // variables para manejar el fading out de la musica
-    AudioSource musicBeingFadeOut;
-
     protected SoundManager() {
         Sounds = new Dictionary<string, AudioClip>();
         AudioSources = new List<AudioSource>();
@@ -197,8 +192,6 @@ public class SoundManager : Singleton<SoundManager> {
             source.loop = loop;
             PlayingMusics[musicName] = source;
             if (fadeIn > 0) {
-                // indicar que esta musica esta empezando y guardar el source
-                musicBeingFadeIn = source;
                 source.volume = 0;
                 Hashtable tween_params = new Hashtable();
                 tween_params["source"] = source;
@@ -223,11 +216,6 @@ public class SoundManager : Singleton<SoundManager> {
         }
 
         return source;
-    }
-
-    //Methods that iTween uses - For the FadeIn
-    public void updateFadeInFromValue(float value) {
-        musicBeingFadeIn.volume = value;
     }
 
     public bool IsPlaying(string musicName) {
@@ -264,7 +252,6 @@ public class SoundManager : Singleton<SoundManager> {
                     FadeOutCallbacks[source] = callback;
                 }
 
-                musicBeingFadeOut = source;
                 Hashtable tween_params = new Hashtable();
                 // Fade-out starts from the music volume setting, not from the source's current
                 // volume. A half-finished fade-in therefore jumps up before it fades.
@@ -299,10 +286,6 @@ public class SoundManager : Singleton<SoundManager> {
         }
     }
 
-    // Methods that iTween uses - For the FadeOut
-    public void updateFadeOutFromValue(float value) {
-        musicBeingFadeOut.volume = value;
-    }
     public void StopSound(string soundName) // por ahora no siendo usado para parar un sonido en loop
     {
         if (PlayingMusics.ContainsKey(soundName)) //you're playing this looping song

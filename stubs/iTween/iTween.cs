@@ -63,19 +63,6 @@ public class iTween : MonoBehaviour
 		Launch(target, args, e => target.transform.localScale = Lerp(from, to, e));
 	}
 
-	public static void ValueTo(GameObject target, Hashtable args)
-	{
-		float from = Convert.ToSingle(args["from"]), to = Convert.ToSingle(args["to"]);
-		string onUpdate = args["onupdate"] as string;
-		Launch(target, args, e =>
-		{
-			if (onUpdate != null)
-			{
-				target.SendMessage(onUpdate, Lerp(from, to, e));
-			}
-		});
-	}
-
 	public static void AudioTo(GameObject target, Hashtable args)
 	{
 		AudioSource source = args.ContainsKey("source") ? (AudioSource)args["source"] : target.audio;
