@@ -25,7 +25,7 @@ public class Door : MonoBehaviour {
 		// Walks the nine panels of the grid and skips index 4, the central door panel, which is
 		// never counted as cleared.
 		for (int i = 0; i < 9; i++) {
-			if (i == 4) {
+			if (i == WindowContainer.FINAL_WINDOW_INDEX) {
 				continue;
 			}
 			Window window = WindowContainer.Instance.WindowList[i];

@@ -145,10 +145,10 @@ public class GameplayController : MonoBehaviour
 		float HEIGHT = 1408f;
 
 		//margin do fundo da janela
-		x -= 108f;
-		y -= 100f;
+		x -= WindowContainer.GAP_HORIZONTAL;
+		y -= WindowContainer.GAP_VERTICAL;
 		
-		if (x % WIDTH < 856f && y % HEIGHT < 1308f)
+		if (x % WIDTH < WindowContainer.BUBBLE_WIDTH && y % HEIGHT < WindowContainer.BUBBLE_HEIGHT)
 		{
 			int col = (int)(x / WIDTH);
 			int row = (int)(y / HEIGHT);

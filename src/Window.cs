@@ -84,7 +84,7 @@ public class Window : MonoBehaviour {
 
 		// Index 4 is the central door panel; the door refreshes its locks after each panel is
 		// cleared.
-		Door door = WindowContainer.Instance.WindowList[4].gameObject.GetComponent<Door>();
+		Door door = WindowContainer.Instance.WindowList[WindowContainer.FINAL_WINDOW_INDEX].gameObject.GetComponent<Door>();
 		if (door != null) {
 			door.UpdateInfo();	
 		}

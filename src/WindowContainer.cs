@@ -160,7 +160,7 @@ public class WindowContainer : MonoBehaviour {
 		
 		// Get row
 		
-		int rows = (this.WindowList.Count + WindowContainer.COLUMNS - 1) / WindowContainer.COLUMNS;
+		int rows = this.RowCount;
 		
 		int row = index / WindowContainer.COLUMNS;
 		
