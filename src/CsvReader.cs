@@ -26,14 +26,14 @@ public static class CsvReader
 		string[] lines = csvText.Split( new string[] { "\r\n", "\n", "\r" }, StringSplitOptions.None);
 
 		// determine the largest number of columns in a line
-		int validLineCount = 0;
+		int maxColumnCount = 0;
 		for (int i = 0 ; i < lines.Length ; i++) {
 			string[] row = lines[i].Split(new string[] { ";" }, StringSplitOptions.None);
-			validLineCount = Mathf.Max(validLineCount, row.Length);
+			maxColumnCount = Mathf.Max(maxColumnCount, row.Length);
 		}
 		
 		// This will return at least 1:
-		string[,] outputGrid = new string[validLineCount+1, lines.Length+1];
+		string[,] outputGrid = new string[maxColumnCount+1, lines.Length+1];
 		
 		// Split the lines into 2D :
 		for (int y = 0 ; y < lines.Length ; y++) {

@@ -10,9 +10,7 @@ public class SaveDataManager
 	{
 		if(ES2.Exists("DataVersion"))
 		{
-			string version = ES2.Load<string>("DataVersion");
-			
-			return version;
+			return ES2.Load<string>("DataVersion");
 		}
 
 		// Empty means no version has ever been saved.

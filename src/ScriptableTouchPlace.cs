@@ -113,8 +113,7 @@ public class ScriptableTouchPlace : MonoBehaviour {
 		
 		// Expects a child named "dog" under the window; if it is missing, FindChild returns null
 		// and this line throws.
-		GameObject newGo = this.MyWindow.transform.FindChild("dog").gameObject;
-		newGo.SetActive(false);
+		this.MyWindow.transform.FindChild("dog").gameObject.SetActive(false);
 
 		MyWindow.StartBattleWithCurrentEnemy();
 	}

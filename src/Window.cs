@@ -333,8 +333,8 @@ public class Window : MonoBehaviour {
 		
 		// Only direct children are scanned; deeper ScriptableTouchPlace objects are not focused.
 		for (int i = 0, count = gameObject.transform.childCount; i < count; i++) {
-			Transform go = gameObject.transform.GetChild(i);
-			ScriptableTouchPlace sc = go.gameObject.GetComponent<ScriptableTouchPlace>();
+			Transform child = gameObject.transform.GetChild(i);
+			ScriptableTouchPlace sc = child.gameObject.GetComponent<ScriptableTouchPlace>();
 			
 			if (sc != null) {
 				sc.Focus();
@@ -345,8 +345,8 @@ public class Window : MonoBehaviour {
 	private void SetScriptablesBlur() {
 		
 		for (int i = 0, count = gameObject.transform.childCount; i < count; i++) {
-			Transform go = gameObject.transform.GetChild(i);
-			ScriptableTouchPlace sc = go.gameObject.GetComponent<ScriptableTouchPlace>();
+			Transform child = gameObject.transform.GetChild(i);
+			ScriptableTouchPlace sc = child.gameObject.GetComponent<ScriptableTouchPlace>();
 			
 			if (sc != null) {
 				sc.Blur();

@@ -120,8 +120,8 @@ public class WindowContainer : MonoBehaviour {
 		this.state = WindowContainerState.MOVING;
 		
 		// Blur
-		Window curentWindow = this.WindowList[this.currentWindowIndex];
-		curentWindow.Blur();
+		Window currentWindow = this.WindowList[this.currentWindowIndex];
+		currentWindow.Blur();
 		
 		this.currentWindowIndex = index;
 		
